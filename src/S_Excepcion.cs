@@ -22,7 +22,7 @@ namespace Util
 
         public S_Excepcion(TipoMensaje tipo, string mensaje, string detalle, Form padre)
         {
-            new Util.Mensaje(tipo, mensaje, new Exception(detalle), padre).ShowDialog();
+            new Util.Mensaje(tipo, mensaje, new Exception(detalle), padre);
         }
 
         private void Mensaje(string tipo, string mensaje, string titulo)

@@ -18,6 +18,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using GenericParsing;
 using HtmlAgilityPack;
+using HtmlDocument = HtmlAgilityPack.HtmlDocument;
 using ZXing;
 using ZXing.Common;	
 
@@ -1013,9 +1014,6 @@ namespace Util
 					break;
 			}
 
-			//default: CODE_128;
-			barcode.Format = BarcodeFormat.CODE_128; //otros formatos: https://github.com/micjahn/ZXing.Net
-
 			barcode.Options.Width = ancho;
 			barcode.Options.Height = alto;
 			barcode.Options.PureBarcode = true;
@@ -1444,9 +1442,9 @@ namespace Util
 
 		public static int getAnioIso8601(DateTime time)
 		{
+			// El año ISO 8601 es el del jueves de la misma semana (lunes a domingo).
 			DayOfWeek day = CultureInfo.InvariantCulture.Calendar.GetDayOfWeek(time);
-			if (day >= DayOfWeek.Monday && day <= DayOfWeek.Wednesday)
-				time = time.AddDays(3);
+			time = time.AddDays(3 - ((int)day + 6) % 7);
 
 			return time.Year;
 		}
