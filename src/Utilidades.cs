@@ -2,6 +2,7 @@ using Microsoft.Reporting.WinForms;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
+using System.Configuration;
 using System.Data;
 using System.Diagnostics;
 using System.Drawing;
@@ -1033,7 +1034,7 @@ namespace Util
 			{
 				try
 				{
-					string url = "https://api.boostr.cl/economy/indicators.json";
+					string url = ConfigurationManager.AppSettings["UrlIndicadores"] ?? "https://api.boostr.cl/economy/indicators.json";
 
 					HttpResponseMessage response = await client.GetAsync(url);
 					response.EnsureSuccessStatusCode();
@@ -1069,7 +1070,7 @@ namespace Util
 			{
 				try
 				{
-					string url = "https://api.boostr.cl/economy/indicators.json";
+					string url = ConfigurationManager.AppSettings["UrlIndicadores"] ?? "https://api.boostr.cl/economy/indicators.json";
 
 					HttpResponseMessage response = await client.GetAsync(url);
 					response.EnsureSuccessStatusCode();
