@@ -26,10 +26,10 @@ namespace Util
 
             TokenResponse token = new TokenResponse
             {
-                AccessToken = config.AccessToken ?? string.Empty,
+                AccessToken = config.AccessToken,
                 RefreshToken = config.RefreshToken,
                 IssuedUtc = config.TokenTimestampUTC,
-                ExpiresInSeconds = 3600
+                ExpiresInSeconds = 3600 // la BD no guarda la vigencia: la de los tokens de Google
             };
             UserCredential credencial = new UserCredential(flujo, config.UsuarioMail, token);
 

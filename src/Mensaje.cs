@@ -50,10 +50,7 @@ namespace Util
                 this.Controls.Add(detalle);
             }
 
-            if (padre != null)
-                this.ShowDialog(padre);
-            else
-                this.ShowDialog();
+            this.ShowDialog(padre);
         }
     }
 }

@@ -22,10 +22,7 @@ namespace Util
             grilla.DataSource = datos;
             this.Controls.Add(grilla);
 
-            if (padre != null)
-                this.ShowDialog(padre);
-            else
-                this.ShowDialog();
+            this.ShowDialog(padre);
         }
     }
 }

@@ -20,10 +20,7 @@ namespace Util
             caja.Text = texto;
             this.Controls.Add(caja);
 
-            if (padre != null)
-                this.ShowDialog(padre);
-            else
-                this.ShowDialog();
+            this.ShowDialog(padre);
         }
     }
 }
