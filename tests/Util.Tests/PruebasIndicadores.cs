@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace Util.Tests
@@ -13,21 +14,21 @@ namespace Util.Tests
         }
 
         [Fact]
-        public void DolarYEuro_LeenElValorDeLaApi()
+        public async Task DolarYEuro_LeenElValorDeLaApi()
         {
             Servir("{\"status\":\"success\",\"data\":{\"dolar\":{\"value\":943.21},\"euro\":{\"value\":1021.5}}}");
 
-            Assert.Equal(943.21m, Utilidades.DolarObservado().Result);
-            Assert.Equal(1021.5m, Utilidades.EuroObservado().Result);
+            Assert.Equal(943.21m, await Utilidades.DolarObservado());
+            Assert.Equal(1021.5m, await Utilidades.EuroObservado());
         }
 
         [Fact]
-        public void EstadoDeError_DaLaExcepcionDelMetodo()
+        public async Task EstadoDeError_DaLaExcepcionDelMetodo()
         {
             Servir("{\"status\":\"error\",\"data\":{}}");
 
-            Exception dolar = Assert.Throws<AggregateException>(() => Utilidades.DolarObservado().Result).InnerException;
-            Exception euro = Assert.Throws<AggregateException>(() => Utilidades.EuroObservado().Result).InnerException;
+            Exception dolar = await Assert.ThrowsAsync<Exception>(() => Utilidades.DolarObservado());
+            Exception euro = await Assert.ThrowsAsync<Exception>(() => Utilidades.EuroObservado());
 
             Assert.Equal("Error al obtener el dólar desde Boostr.cl. La API de Boostr.cl retornó un estado de error.", dolar.Message);
             Assert.Equal("Error al obtener el euro desde Boostr.cl. La API de Boostr.cl retornó un estado de error.", euro.Message);

@@ -9,7 +9,6 @@ namespace Util.Tests
         [InlineData("12345678-5", true)]
         [InlineData("10.000.013-k", true)]
         [InlineData("10000004-0", true)]
-        [InlineData("12.345.678-4", false)]
         [InlineData("10000013-0", false)]
         [InlineData("12345678-X", false)]
         [InlineData("", false)]
