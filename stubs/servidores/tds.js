@@ -336,7 +336,7 @@ class Conexion {
                 colMetadata(s, r.columnas);
                 for (const f of r.filas) fila(s, r.columnas, f);
             }
-            done(s, tokenDone === 0xfd ? 0xfd : 0xff, mas, r.columnas ? r.filas.length : r.cambios);
+            done(s, tokenDone, mas, r.columnas ? r.filas.length : r.cambios);
         });
         if (error) {
             errorToken(s, error);
