@@ -115,7 +115,7 @@ namespace Util
                 await clientImap.ConnectAsync(config.ServidorEntrante, config.PuertoEntrante, MailKit.Security.SecureSocketOptions.SslOnConnect);
                 await clientImap.AuthenticateAsync(oauth2);
 
-                var inbox = clientImap.Inbox;
+                var inbox = await clientImap.GetFolderAsync(nombreBandeja);
                 await inbox.OpenAsync(FolderAccess.ReadWrite);
 
 

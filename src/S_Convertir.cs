@@ -29,7 +29,7 @@ namespace Util
                 if (row.Cells[0].Value != null)
                 {
                     dr = dtb.NewRow();
-                    for (int i = 0; i <= cuenta - 1; i++) { dr[i] = row.Cells[i].Value; }
+                    for (int i = 0; i <= cuenta - 1; i++) { dr[i] = row.Cells[i].Value ?? DBNull.Value; }
                     dtb.Rows.Add(dr);
                 }
             }
@@ -348,7 +348,7 @@ namespace Util
                     }
                 }
                 cantidad = decimal.Round(cantidad, redondeo);
-                promedio = decimal.Round(cantidad / celdas.Count);
+                promedio = decimal.Round(cantidad / celdas.Count, redondeo);
             }
             catch { }
             retorno.Add(cantidad);
@@ -361,7 +361,7 @@ namespace Util
             decimal porcion = new decimal();
             porcion = 0;
             porcion = decimal.Parse(tamano);
-            if (!unidadMedida.ToUpper().Equals("KG") | !unidadMedida.ToUpper().Equals("LT"))
+            if (!unidadMedida.ToUpper().Equals("KG") & !unidadMedida.ToUpper().Equals("LT"))
                 foreach (DataRow fila in conversiones.Rows)
                     if ((fila["Desde"].ToString().ToUpper().Equals(unidadMedida.ToUpper()) & fila["Hasta"].ToString().ToUpper().Equals("KG")) |
                         (fila["Desde"].ToString().ToUpper().Equals(unidadMedida.ToUpper()) & fila["Hasta"].ToString().ToUpper().Equals("LT")))

@@ -205,8 +205,8 @@ namespace Util
             else if (letra_patente.Equals("HT")) return "106";
             else if (letra_patente.Equals("CU")) return "109";
             else if (letra_patente.Equals("GU")) return "112";
-            else if (letra_patente.Equals("BY")) return "115";
-            else if (letra_patente.Equals("FY")) return "118";
+            else if (letra_patente.Equals("BV")) return "115";
+            else if (letra_patente.Equals("FV")) return "118";
             else if (letra_patente.Equals("AX")) return "121";
             else if (letra_patente.Equals("EX")) return "124";
             else if (letra_patente.Equals("HX")) return "127";
@@ -219,7 +219,7 @@ namespace Util
             else if (letra_patente.Equals("DJ")) return "148";
             else if (letra_patente.Equals("DN")) return "151";
             else if (letra_patente.Equals("DS")) return "154";
-            else if (letra_patente.Equals("DY")) return "157";
+            else if (letra_patente.Equals("DV")) return "157";
             else if (letra_patente.Equals("DZ")) return "160";
             else if (letra_patente.Equals("KC")) return "163";
             else if (letra_patente.Equals("KF")) return "166";
@@ -360,8 +360,8 @@ namespace Util
             else if (letra_patente.Equals("AU")) return "107";
             else if (letra_patente.Equals("EU")) return "110";
             else if (letra_patente.Equals("HU")) return "113";
-            else if (letra_patente.Equals("CY")) return "116";
-            else if (letra_patente.Equals("GY")) return "119";
+            else if (letra_patente.Equals("CV")) return "116";
+            else if (letra_patente.Equals("GV")) return "119";
             else if (letra_patente.Equals("BX")) return "122";
             else if (letra_patente.Equals("FX")) return "125";
             else if (letra_patente.Equals("BY")) return "128";
@@ -514,9 +514,9 @@ namespace Util
             else if (letra_patente.Equals("GT")) return "105";
             else if (letra_patente.Equals("BU")) return "108";
             else if (letra_patente.Equals("FU")) return "111";
-            else if (letra_patente.Equals("AY")) return "114";
-            else if (letra_patente.Equals("EY")) return "117";
-            else if (letra_patente.Equals("HY")) return "120";
+            else if (letra_patente.Equals("AV")) return "114";
+            else if (letra_patente.Equals("EV")) return "117";
+            else if (letra_patente.Equals("HV")) return "120";
             else if (letra_patente.Equals("CX")) return "123";
             else if (letra_patente.Equals("GX")) return "126";
             else if (letra_patente.Equals("CY")) return "129";
@@ -537,7 +537,7 @@ namespace Util
             else if (letra_patente.Equals("KR")) return "174";
             else if (letra_patente.Equals("KU")) return "177";
             else if (letra_patente.Equals("KY")) return "180";
-            else if (letra_patente.Equals("LE")) return "183";
+            else if (letra_patente.Equals("LB")) return "183";
             else if (letra_patente.Equals("LE")) return "186";
             else if (letra_patente.Equals("LH")) return "189";
             else if (letra_patente.Equals("LL")) return "192";

@@ -328,7 +328,7 @@ namespace Util
 		{
 			decimal resultado = new decimal();
 			resultado = decimal.Parse(tamano);
-			if (!unidadMedida.ToUpper().Equals("KG") | !unidadMedida.ToUpper().Equals("LT"))
+			if (!unidadMedida.ToUpper().Equals("KG") & !unidadMedida.ToUpper().Equals("LT"))
 			{
 				foreach (DataRow row in conversiones.Rows)
 				{
@@ -350,7 +350,7 @@ namespace Util
 		{
 			string resultado = unidadMedida;
 
-			if (!unidadMedida.ToUpper().Equals("KG") | !unidadMedida.ToUpper().Equals("LT"))
+			if (!unidadMedida.ToUpper().Equals("KG") & !unidadMedida.ToUpper().Equals("LT"))
 			{
 				foreach (DataRow row in conversiones.Rows)
 				{
@@ -1145,6 +1145,7 @@ namespace Util
 				combo.Font = col.DataGridView?.Font ?? Control.DefaultFont;
 				combo.DisplayMember = col.DisplayMember;
 				combo.ValueMember = col.ValueMember;
+				combo.BindingContext = new BindingContext();
 				combo.DataSource = col.DataSource;
 				
 				// Si no hay DataSource, ver items manuales

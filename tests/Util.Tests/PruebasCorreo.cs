@@ -154,6 +154,7 @@ namespace Util.Tests
             Assert.StartsWith("Texto de ana " + marca, (await Correo().GetEmails("INBOX", null, null, "de ana " + marca, false, null)).Single().Mensaje);
             Assert.Equal(2, (await Correo().GetEmails("INBOX", null, marca, null, false, DateTime.Today)).Count);
             Assert.Empty(await Correo().GetEmails("INBOX", null, marca, null, false, DateTime.Today.AddDays(2)));
+            await Assert.ThrowsAsync<MailKit.FolderNotFoundException>(() => Correo().GetEmails("Archivo", null, marca, null, false, null));
         }
     }
 }

@@ -47,8 +47,8 @@ namespace Util.Tests
             Assert.Equal(2, tabla.Rows.Count);
             Assert.Equal(new object[] { 1, "Ana", true, "Talca" }, tabla.Rows[0].ItemArray);
 
-            DataTable tabla2 = new S_Convertir().DataGridView_a_DataTable(Grilla(new object[] { 3, "Eva", true }));
-            Assert.Equal(new object[] { 3, "Eva", true }, tabla2.Rows.Cast<DataRow>().Single().ItemArray);
+            DataTable tabla2 = new S_Convertir().DataGridView_a_DataTable(Grilla(new object[] { 3, "Eva", null }));
+            Assert.Equal(new object[] { 3, "Eva", DBNull.Value }, tabla2.Rows.Cast<DataRow>().Single().ItemArray);
         }
 
         [Fact]
@@ -75,7 +75,7 @@ namespace Util.Tests
             grilla.SelectAll();
 
             Assert.Equal(new[] { 15m, 3.75m, 5m }, Utilidades.SumarCeldasDataGridView(grilla.SelectedCells, 2));
-            Assert.Equal(new[] { 15m, 4m }, new S_Convertir().sumarCeldasDatagrid(grilla.SelectedCells, 2));
+            Assert.Equal(new[] { 15m, 3.75m }, new S_Convertir().sumarCeldasDatagrid(grilla.SelectedCells, 2));
             grilla.ClearSelection();
             Assert.Equal(new[] { 0m, 0m, 0m }, Utilidades.SumarCeldasDataGridView(grilla.SelectedCells, 2));
         }
@@ -174,6 +174,7 @@ namespace Util.Tests
             DataGridViewComboBoxColumn columna = new DataGridViewComboBoxColumn();
             columna.Items.Add(largo);
             Assert.True(Utilidades.AnchoDespliegueCombobox(columna) > 200);
+            Assert.True(Utilidades.AnchoDespliegueCombobox(new DataGridViewComboBoxColumn { DataSource = new List<string> { largo } }) > 200);
             Assert.Equal(0, Utilidades.AnchoDespliegueCombobox((ComboBox)null));
         }
 

@@ -49,6 +49,7 @@ namespace Util.Tests
             tabla.Rows.Add("GR", "KG", "/", "1000");
             tabla.Rows.Add("cc", "LT", "/", "1000");
             tabla.Rows.Add("KG", "GR", "*", "1000");
+            tabla.Rows.Add("LT", "KG", "*", "0.92");
             return tabla;
         }
 
@@ -60,6 +61,9 @@ namespace Util.Tests
             Assert.Equal(3m, Utilidades.GetTamanoGranel(Conversiones(), "3", "UN"));
             Assert.Equal("KG", Utilidades.GetUnidadMedidaGranel(Conversiones(), "GR"));
             Assert.Equal("UN", Utilidades.GetUnidadMedidaGranel(Conversiones(), "UN"));
+            Assert.Equal(2m, Utilidades.GetTamanoGranel(Conversiones(), "2", "LT"));
+            Assert.Equal(2m, new S_Convertir().getTamanoGranel(Conversiones(), "2", "lt"));
+            Assert.Equal("LT", Utilidades.GetUnidadMedidaGranel(Conversiones(), "LT"));
         }
 
         [Fact]

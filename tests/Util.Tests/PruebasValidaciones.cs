@@ -23,6 +23,9 @@ namespace Util.Tests
         [InlineData("bcdf12-9", true)]
         [InlineData("BCDF12-5", false)]
         [InlineData("BC1-1", false)]
+        [InlineData("BY1234-5", true)]
+        [InlineData("LE1234-8", true)]
+        [InlineData("DV1234-1", true)]
         public void S_Patente_Validar_CompruebaAmbosSistemas(string patente, bool esperado)
         {
             Assert.Equal(esperado, new S_Patente().Validar(patente));
