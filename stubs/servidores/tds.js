@@ -296,13 +296,9 @@ class Conexion {
         const usuario = campo(40).toString('utf16le');
         const clave = Buffer.from(campo(44).map(x => { x ^= 0xa5; return ((x & 0x0f) << 4) | (x >> 4); })).toString('utf16le');
         const base = campo(68).toString('utf16le') || 'master';
+        if (usuario !== this.servidor.usuario || clave !== this.servidor.clave)
+            throw new ErrorSql(18456, "Login failed for user '" + usuario + "'.", 14);
         const s = new Salida();
-        if (usuario !== this.servidor.usuario || clave !== this.servidor.clave) {
-            errorToken(s, new ErrorSql(18456, "Login failed for user '" + usuario + "'.", 14));
-            done(s, 0xfd, DONE_ERROR);
-            this.enviar(4, s.bytes());
-            return;
-        }
         this.db = new Database(this.servidor.archivo, { timeout: 0 });
         envchange(s, 1, base, 'master');
         envchange(s, 7, COLACION, Buffer.alloc(0));
