@@ -164,7 +164,7 @@ namespace Util
 
                     try
                     {
-                        foreach (MimePart part in mimeMsg.BodyParts)
+                        foreach (MimePart part in mimeMsg.BodyParts.OfType<MimePart>())
                         {
                             if (part.ContentType.MimeType.Contains("application"))
                             {
@@ -265,6 +265,7 @@ namespace Util
             SqlTransaction transaccion = null;
             bool commitTransaccion = false;
             bool cierreConexion = false;
+            bool suplantando = false;
 
             try
             {
@@ -288,6 +289,7 @@ namespace Util
                     command.CommandType = System.Data.CommandType.Text;
                     command.CommandText = "execute as user='usuarioapp'";
                     command.ExecuteNonQuery();
+                    suplantando = true;
 
                     command.CommandType = System.Data.CommandType.StoredProcedure;
                     command.CommandText = "DatosComunes.dbo.setUsuariosOauth";
@@ -301,6 +303,7 @@ namespace Util
                     command.CommandType = System.Data.CommandType.Text;
                     command.CommandText = "revert";
                     command.ExecuteNonQuery();
+                    suplantando = false;
 
                     if (commitTransaccion)
                         transaccion.Commit();
@@ -323,6 +326,11 @@ namespace Util
             }
             finally
             {
+                // Si falló a medias: vuelve al usuario original y deshace la transacción propia
+                if (suplantando)
+                    try { new SqlCommand("revert", conexion, transaccion).ExecuteNonQuery(); } catch { }
+                if (commitTransaccion && transaccion.Connection != null)
+                    try { transaccion.Rollback(); } catch { }
                 if (cierreConexion && conexion != null)
                     if (conexion.State != System.Data.ConnectionState.Closed) conexion.Close();
             }

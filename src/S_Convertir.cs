@@ -338,7 +338,7 @@ namespace Util
                         {
                             if (cell.OwningColumn == col) incluir = false;
                         }
-                        if (incluir)
+                        if (incluir && cell.Value != null)
                             if (!cell.Value.ToString().Equals("")) cantidad = cantidad + decimal.Parse(cell.Value.ToString());
                     }
                     catch

@@ -454,15 +454,19 @@ namespace Util
 		{
 			var document = new HtmlDocument();
 			document.LoadHtml(HTML);
-			var headers = document.DocumentNode.SelectNodes("//tr/th");
+			var headers = document.DocumentNode.SelectNodes("//tr/th") ?? new HtmlNodeCollection(null);
 
 			var table = new DataTable();
 			foreach (var header in headers)
 				table.Columns.Add(header.InnerText);
 
-			foreach (var row in document.DocumentNode.SelectNodes("//tr[td]"))
+			// Sin encabezados, las columnas toman los nombres por omisión (Column1, Column2...)
+			foreach (var row in document.DocumentNode.SelectNodes("//tr[td]") ?? new HtmlNodeCollection(null))
 			{
-				table.Rows.Add(row.SelectNodes("td").Select(td => td.InnerText).ToArray());
+				string[] celdas = row.SelectNodes("td").Select(td => td.InnerText).ToArray();
+				while (table.Columns.Count < celdas.Length)
+					table.Columns.Add();
+				table.Rows.Add(celdas);
 			}
 			return table;
 		}
@@ -553,12 +557,12 @@ namespace Util
 			HttpWebRequest wrGETURL;
 			wrGETURL = (HttpWebRequest)WebRequest.Create(url);
 			wrGETURL.Method = "GET";
-			WebResponse objResponse = wrGETURL.GetResponse();
-			StreamReader sr = new StreamReader(objResponse.GetResponseStream(), Encoding.UTF8);
-			string resultado = sr.ReadToEnd();
-			sr.Close();
-			objResponse.Close();
-			return resultado;
+			using (WebResponse objResponse = wrGETURL.GetResponse())
+			using (StreamReader sr = new StreamReader(objResponse.GetResponseStream(), Encoding.UTF8))
+			{
+				string resultado = sr.ReadToEnd();
+				return resultado;
+			}
 		}
 		#region Cosas para manejo de datagridview
 		public static void FillAllCells(DataGridView datagrid, bool forzarFill)
@@ -982,7 +986,7 @@ namespace Util
 		public static void BuscarYColorearNoVigentes(DataGridView data, string nombreColumnaVigente, Color color)
 		{
 			foreach (DataGridViewRow row in data.Rows)
-				if (!bool.Parse(row.Cells[nombreColumnaVigente].Value.ToString()))
+				if (!row.IsNewRow && !bool.Parse(row.Cells[nombreColumnaVigente].Value.ToString()))
 				{
 					row.DefaultCellStyle.BackColor = color;
 				}

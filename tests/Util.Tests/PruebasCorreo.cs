@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Configuration;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Mail;
@@ -104,6 +105,19 @@ namespace Util.Tests
             email.setTokens();
 
             AssertPideAutorizacion(await Record.ExceptionAsync(() => Correo().ValidarConexionOAuth()));
+        }
+
+        [Fact]
+        public void SetTokens_QueFalla_NoDejaSuTransaccionEnLaConexionCompartida()
+        {
+            using (SqlConnection conexion = S_ConexionBD.getConexion())
+            {
+                conexion.Open();
+                Email email = new Email(new EmailConfig { ClientID = ClienteId }, conexion);
+
+                Assert.Throws<Exception>(() => email.setTokens());
+                Assert.Null(S_ConexionBD.GetTransaccion(conexion));
+            }
         }
 
         [Fact]

@@ -70,12 +70,12 @@ namespace Util.Tests
         [Fact]
         public void SumarCeldas_IgnoraColumnasNoNumericasYVacias()
         {
-            DataGridView grilla = Grilla(new object[] { 10, "x", true }, new object[] { 5, "", true });
+            DataGridView grilla = Grilla(new object[] { 10, "x", true }, new object[] { null, "", true }, new object[] { 5, "", true });
             grilla.Columns.RemoveAt(2);
             grilla.SelectAll();
 
-            Assert.Equal(new[] { 15m, 3.75m, 5m }, Utilidades.SumarCeldasDataGridView(grilla.SelectedCells, 2));
-            Assert.Equal(new[] { 15m, 3.75m }, new S_Convertir().sumarCeldasDatagrid(grilla.SelectedCells, 2));
+            Assert.Equal(new[] { 15m, 2.5m, 5m }, Utilidades.SumarCeldasDataGridView(grilla.SelectedCells, 2));
+            Assert.Equal(new[] { 15m, 2.5m }, new S_Convertir().sumarCeldasDatagrid(grilla.SelectedCells, 2));
             grilla.ClearSelection();
             Assert.Equal(new[] { 0m, 0m, 0m }, Utilidades.SumarCeldasDataGridView(grilla.SelectedCells, 2));
         }
@@ -136,6 +136,7 @@ namespace Util.Tests
             new S_Convertir().SetGridViewSortMode(grilla, DataGridViewColumnSortMode.NotSortable);
             Assert.All(grilla.Columns.Cast<DataGridViewColumn>(), c => Assert.Equal(DataGridViewColumnSortMode.NotSortable, c.SortMode));
 
+            grilla.AllowUserToAddRows = true;
             Utilidades.BuscarYColorearNoVigentes(grilla, "Vigente", Color.Salmon);
             Assert.NotEqual(Color.Salmon, grilla.Rows[0].DefaultCellStyle.BackColor);
             Assert.Equal(Color.Salmon, grilla.Rows[1].DefaultCellStyle.BackColor);

@@ -49,6 +49,8 @@ namespace Util.Tests
 
             Assert.Equal(new[] { "Código", "Nombre" }, tabla.Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal(new object[] { "2", "Luis" }, tabla.Rows[1].ItemArray);
+            Assert.Empty(Utilidades.ImportarTablaHTMLaDataTable("<table><tr><th>Código</th></tr></table>").Rows);
+            Assert.Equal(new object[] { "1", "Ana" }, Utilidades.ImportarTablaHTMLaDataTable("<table><tr><td>1</td><td>Ana</td></tr></table>").Rows[0].ItemArray);
         }
 
         [Fact]
