@@ -427,14 +427,14 @@ namespace Util
 				if (delimitadorTexto != string.Empty)
 					parser.TextQualifier = delimitadorTexto.ToCharArray()[0];
 
-				bool flag = true;
+				bool agregarColumnas = true;
 				while (parser.Read())
 				{
-					if (flag)
+					if (agregarColumnas)
 					{
 						for (int i = 1; i <= parser.LargestColumnCount; i++)
 							dt.Columns.Add(parser.GetColumnName(i));
-						flag = false;
+						agregarColumnas = false;
 					}
 
 					DataRow dr = dt.NewRow();
