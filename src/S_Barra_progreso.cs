@@ -51,7 +51,7 @@ namespace Util
 
             // maximo starts at zero, so setMaximo must run first. With maximo 3, one step gives
             // 1/3 * 100 = 33.3, which is truncated to 33%.
-            int n_progreso = (int)(((float)this.contador / (float)this.maximo) * 100);
+            int n_progreso = (int)(((float)this.contador / this.maximo) * 100);
             this.Text = "Progreso: " + n_progreso.ToString() + "%";
             this.Update();
         }

@@ -244,7 +244,7 @@ namespace Util
             for (int count = 0; count <= inputTable.Columns.Count - 1; count++)
             {
                 DataRow newRow = transposedTable.NewRow();
-                newRow[0] = inputTable.Columns[count].ColumnName.ToString() + ":";
+                newRow[0] = inputTable.Columns[count].ColumnName + ":";
                 for (int cCount = 0; cCount <= inputTable.Rows.Count - 1; cCount++)
                 {
                     string colValue = inputTable.Rows[cCount][count].ToString();
@@ -259,7 +259,7 @@ namespace Util
                 int cantEspaciadores = 0, cantRegXColumna = 0, colCount = transposedTable.Columns.Count;
 
                 cantRegXColumna = transposedTable.Rows.Count / dividirResultadosEn;
-                if ((decimal)(transposedTable.Rows.Count) / (decimal)dividirResultadosEn % 1 > 0) cantRegXColumna++;                
+                if ((decimal)transposedTable.Rows.Count / dividirResultadosEn % 1 > 0) cantRegXColumna++;                
                 DataTable grilla = new DataTable();
 
                 for (int i = 0; i < (dividirResultadosEn * colCount); i++) grilla.Columns.Add();

@@ -249,14 +249,14 @@ namespace Util
 
 			if (cadena.Contains("-"))
 			{
-				string[] splitDecimales = cadena.ToString().Split("-".ToCharArray());
+				string[] splitDecimales = cadena.Split("-".ToCharArray());
 				if (splitDecimales.GetLength(0) > 0) { cadena = splitDecimales[0]; }
 				if (splitDecimales.GetLength(0) > 1) { decimalesPostLimite = splitDecimales[1]; }
 			}
 
 			if (cadena.Contains(separador))
 			{
-				string[] splitDecimales = cadena.ToString().Split(separador.ToCharArray());
+				string[] splitDecimales = cadena.Split(separador.ToCharArray());
 				if (splitDecimales.GetLength(0) > 0) { cadena = splitDecimales[0]; }
 				if (splitDecimales.GetLength(0) > 1) { decimales = splitDecimales[1]; }
 			}
@@ -794,7 +794,7 @@ namespace Util
 			for (int i = 0; i <= inputTable.Columns.Count - 1; i++)
 			{
 				DataRow newRow = dtTransposed.NewRow();
-				newRow[0] = inputTable.Columns[i].ColumnName.ToString() + ":";
+				newRow[0] = inputTable.Columns[i].ColumnName + ":";
 
 				for (int j = 0; j <= inputTable.Rows.Count - 1; j++)
 				{
@@ -819,7 +819,7 @@ namespace Util
 				cantCamposPorColumna = dtTransposed.Columns.Count;
 				cantidadCampos = dtTransposed.Rows.Count / cantidadDeColumnasDeseadas;
 
-				if ((decimal)dtTransposed.Rows.Count / (decimal)cantidadDeColumnasDeseadas % 1 > 0)
+				if ((decimal)dtTransposed.Rows.Count / cantidadDeColumnasDeseadas % 1 > 0)
 				{
 					cantidadCampos += 1;
 				}
