@@ -321,10 +321,8 @@ namespace Util
 
         public List<decimal> sumarCeldasDatagrid(DataGridViewSelectedCellCollection celdas, int redondeo)
         {
-            decimal cantidad = new decimal();
-            cantidad = 0;
-            decimal promedio = new decimal();
-            promedio = 0;
+            decimal cantidad = 0;
+            decimal promedio = 0;
             List<decimal> retorno = new List<decimal>();
             List<DataGridViewColumn> noIncluir = new List<DataGridViewColumn>();
             try
@@ -358,9 +356,7 @@ namespace Util
 
         public decimal getTamanoGranel(DataTable conversiones, string tamano, string unidadMedida)
         {
-            decimal porcion = new decimal();
-            porcion = 0;
-            porcion = decimal.Parse(tamano);
+            decimal porcion = decimal.Parse(tamano);
             if (!unidadMedida.ToUpper().Equals("KG") & !unidadMedida.ToUpper().Equals("LT"))
                 foreach (DataRow fila in conversiones.Rows)
                     if ((fila["Desde"].ToString().ToUpper().Equals(unidadMedida.ToUpper()) & fila["Hasta"].ToString().ToUpper().Equals("KG")) |
@@ -376,9 +372,7 @@ namespace Util
 
         public decimal convertirUnidadMedida(DataTable conversiones, string cantidadOTamano, string desde, string hasta)
         {
-            decimal porcion = new decimal();
-            porcion = 0;
-            porcion = decimal.Parse(cantidadOTamano);
+            decimal porcion = decimal.Parse(cantidadOTamano);
             if (!desde.ToUpper().Equals(hasta.ToUpper()))
                 foreach (DataRow fila in conversiones.Rows)
                     if (fila["Desde"].ToString().ToUpper().Equals(desde.ToUpper()) && fila["Hasta"].ToString().ToUpper().Equals(hasta.ToUpper()))
@@ -403,10 +397,9 @@ namespace Util
                 }
             }
 
-            DataGridViewRow row = new DataGridViewRow();
             for (int i = 0; i < origen.Rows.Count; i++)
             {
-                row = (DataGridViewRow)resultado.Rows[i].Clone();
+                DataGridViewRow row = (DataGridViewRow)resultado.Rows[i].Clone();
                 int columnIndex = 0;
                 foreach (DataGridViewCell cell in origen.Rows[i].Cells)
                 {

@@ -174,7 +174,7 @@ namespace Util
 		{
 			DataTable myDataTable = new DataTable();
 			if ((miDataGrid.DataSource != null))
-				return myDataTable = (DataTable)miDataGrid.DataSource;
+				return (DataTable)miDataGrid.DataSource;
 			else
 			{
 				foreach (DataGridViewColumn c in miDataGrid.Columns)
@@ -290,8 +290,7 @@ namespace Util
 
 		public static decimal ConvertirADecimal(string valor)
 		{
-			decimal salida = new decimal();
-			if (decimal.TryParse(valor, out salida))
+			if (decimal.TryParse(valor, out decimal salida))
 				return salida;
 			else
 				return 0;
@@ -326,8 +325,7 @@ namespace Util
 		 * **/
 		public static decimal GetTamanoGranel(DataTable conversiones, string tamano, string unidadMedida)
 		{
-			decimal resultado = new decimal();
-			resultado = decimal.Parse(tamano);
+			decimal resultado = decimal.Parse(tamano);
 			if (!unidadMedida.ToUpper().Equals("KG") & !unidadMedida.ToUpper().Equals("LT"))
 			{
 				foreach (DataRow row in conversiones.Rows)
@@ -370,8 +368,7 @@ namespace Util
 		public static decimal ConvertirUnidadMedida(DataTable conversiones, 
 		                                            string cantidadOTamano, string desde, string hasta)
 		{
-			decimal resultado = new decimal();
-			resultado = decimal.Parse(cantidadOTamano);
+			decimal resultado = decimal.Parse(cantidadOTamano);
 
 			if (!desde.ToUpper().Equals(hasta.ToUpper()))
 			{
@@ -554,8 +551,7 @@ namespace Util
 		 * */
 		public static string GetHTMLfromURL(string url)
 		{
-			HttpWebRequest wrGETURL;
-			wrGETURL = (HttpWebRequest)WebRequest.Create(url);
+			HttpWebRequest wrGETURL = (HttpWebRequest)WebRequest.Create(url);
 			wrGETURL.Method = "GET";
 			using (WebResponse objResponse = wrGETURL.GetResponse())
 			using (StreamReader sr = new StreamReader(objResponse.GetResponseStream(), Encoding.UTF8))
@@ -798,8 +794,7 @@ namespace Util
 
 				for (int j = 0; j <= inputTable.Rows.Count - 1; j++)
 				{
-					string temp = inputTable.Rows[j][i].ToString();
-					newRow[j + 1] = temp;
+					newRow[j + 1] = inputTable.Rows[j][i].ToString();
 				}
 				dtTransposed.Rows.Add(newRow);
 			}
@@ -952,10 +947,9 @@ namespace Util
 					copy.Columns.Add(dgvc.Clone() as DataGridViewColumn);
 				}
 			}
-			DataGridViewRow row = new DataGridViewRow();
 			for (int i = 0; i < origen.Rows.Count; i++)
 			{
-				row = (DataGridViewRow)copy.Rows[i].Clone();
+				DataGridViewRow row = (DataGridViewRow)copy.Rows[i].Clone();
 				int intColIndex = 0;
 				foreach (DataGridViewCell cell in origen.Rows[i].Cells)
 				{
@@ -1103,16 +1097,12 @@ namespace Util
 		}
 		public static SizeF Texto_getArea(string texto, Font fuente, Graphics e)
 		{
-			SizeF resultado = new SizeF();
-			resultado = e.MeasureString(texto, fuente);
-			return resultado;
+			return e.MeasureString(texto, fuente);
 		}
 
 		public static float Texto_getAncho(string texto, Font fuente, Graphics e)
 		{
-			SizeF resultado = new SizeF();
-			resultado = e.MeasureString(texto, fuente);
-			return resultado.Width;
+			return e.MeasureString(texto, fuente).Width;
 		}
 
 		/// <summary>
@@ -1421,10 +1411,7 @@ namespace Util
 		public static TimeSpan diferenciaFechas(DateTime fechaDesde, DateTime fechaHasta)
 		{
 
-			TimeSpan ts;
-			ts = fechaHasta - fechaDesde;
-
-			return ts;
+			return fechaHasta - fechaDesde;
 
 		}
 
