@@ -587,11 +587,11 @@ namespace Util
 				datagrid.SuspendLayout();
 				datagrid.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.None;
 
-				// 1. Identificar columnas visibles
+				// Identificar columnas visibles
 				var columnasVisibles = datagrid.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).ToList();
 				if (columnasVisibles.Count == 0) return;
 
-				// 2. Calcular ancho disponible real
+				// Calcular ancho disponible real
 				int anchoDisponible = datagrid.ClientSize.Width;
 				if (datagrid.RowHeadersVisible)
 				{
@@ -605,7 +605,7 @@ namespace Util
 					anchoDisponible -= SystemInformation.VerticalScrollBarWidth;
 				}
 
-				// 3. Calcular ancho ideal estimado de cada columna
+				// Calcular ancho ideal estimado de cada columna
 				var anchosIdeales = new Dictionary<int, int>();
 				int anchoNecesario = 0;
 
@@ -623,7 +623,7 @@ namespace Util
 					anchoNecesario += anchoFinal;
 				}
 
-				// 4. Aplicar lógica de ajuste
+				// Aplicar lógica de ajuste
 				if (forzarFill || anchoDisponible > anchoNecesario)
 				{
 					// Distribución Equitativa (Stretch)
@@ -646,7 +646,7 @@ namespace Util
 							nuevoAncho += resto;
 						}
 
-						// 5. Aplicar ancho seguro: respetar MinimumWidth
+						// Aplicar ancho seguro: respetar MinimumWidth
 						col.Width = Math.Max(nuevoAncho, col.MinimumWidth);
 					}
 				}
@@ -1372,13 +1372,13 @@ namespace Util
 
 		public static DateTime getPrimerDiaSemana(DateTime fecha)
 		{
-			// 1. Obtenemos el número de semana (ISO 8601, de 1 a 52/53).
+			// Obtenemos el número de semana (ISO 8601, de 1 a 52/53).
 			int numeroSemana = getNumeroSemanaIso8601(fecha);
 
-			// 2. Obtenemos el año al que pertenece esa semana.
+			// Obtenemos el año al que pertenece esa semana.
 			int anio = getAnioIso8601(fecha);
 
-			// 3. Usamos el método que ya tenemos, que calcula el lunes a partir del año y la semana.
+			// Calculamos el lunes a partir del año y la semana.
 			return getPrimerDiaSemana(anio, numeroSemana);
 		}
 
