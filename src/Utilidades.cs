@@ -112,7 +112,7 @@ namespace Util
 					bw.Write(header);
 
 					//convertir a bytes para ordenarlo tal y como es el formato pcx,
-					// este c√≥digo es un poco guarro poro esa guarrada es mas rapida que un bmp.GetPixel(x,y) para pixel
+					// este código es un poco guarro poro esa guarrada es mas rapida que un bmp.GetPixel(x,y) para pixel
 					BitmapData bmpData = bmp.LockBits(new Rectangle(0, 0, width, depth), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
 					int stride = bmpData.Stride; // Data width in bytes, including possibly meaningless padding bytes
 
