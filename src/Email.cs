@@ -115,8 +115,8 @@ namespace Util
                 await clientImap.ConnectAsync(config.ServidorEntrante, config.PuertoEntrante, MailKit.Security.SecureSocketOptions.SslOnConnect);
                 await clientImap.AuthenticateAsync(oauth2);
 
-                var inbox = await clientImap.GetFolderAsync(nombreBandeja);
-                await inbox.OpenAsync(FolderAccess.ReadWrite);
+                var bandeja = await clientImap.GetFolderAsync(nombreBandeja);
+                await bandeja.OpenAsync(FolderAccess.ReadWrite);
 
 
                 SearchQuery queryToImap = new SearchQuery();
@@ -139,10 +139,10 @@ namespace Util
 
                 List<EmailMensaje> mensajes = new List<EmailMensaje>();
 
-                IList<UniqueId> uids = await inbox.SearchAsync(queryToImap);
+                IList<UniqueId> uids = await bandeja.SearchAsync(queryToImap);
                 foreach (var uid in uids)
                 {
-                    MimeMessage mimeMsg = await inbox.GetMessageAsync(uid);
+                    MimeMessage mimeMsg = await bandeja.GetMessageAsync(uid);
 
                     EmailMensaje emen = new EmailMensaje();
 
@@ -229,7 +229,7 @@ namespace Util
                     emen.Adjuntos = adjuntos;
 
                     mensajes.Add(emen);
-                    await inbox.AddFlagsAsync(uid, MailKit.MessageFlags.Seen, true);
+                    await bandeja.AddFlagsAsync(uid, MailKit.MessageFlags.Seen, true);
                 }
 
                 await clientImap.DisconnectAsync(true);
